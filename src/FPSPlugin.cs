@@ -170,7 +170,7 @@ namespace RepoFPSCounter
                 case FPSColor.White: return Color.white;
                 case FPSColor.Red: return Color.red;
                 case FPSColor.Blue: return Color.blue;
-                case FPSColor.Cyan: return new Color(0f, 1f, 1f);
+                case FPSColor.Cyan: return Color.cyan;
                 case FPSColor.Yellow: return Color.yellow;
                 case FPSColor.Green: return Color.green;
                 case FPSColor.Magenta: return Color.magenta;
